@@ -1,0 +1,100 @@
+namespace ConsoleApplication1
+{
+    using System.Runtime.InteropServices;
+    using System.Text;
+
+
+    class Program
+    {
+        [DllImport("termb.DLL", EntryPoint = "InitComm", CallingConvention = CallingConvention.StdCall)]
+        public static extern int InitComm(int iPort);
+
+        [DllImport("termb.DLL", EntryPoint = "CloseComm", CallingConvention = CallingConvention.StdCall)]
+        public static extern int CloseComm();
+
+        [DllImport("termb.DLL", EntryPoint = "Authenticate", CallingConvention = CallingConvention.StdCall)]
+        public static extern int Authenticate();
+
+        [DllImport("termb.DLL", EntryPoint = "Read_Content", CallingConvention = CallingConvention.StdCall)]
+        public static extern int Read_Content(int iActive);
+
+        [DllImport("termb.DLL", EntryPoint = "GetPeopleName", CallingConvention = CallingConvention.StdCall)]
+        public static extern int GetPeopleName(byte[] buf, int iLen);
+
+        [DllImport("termb.DLL", EntryPoint = "GetPeopleSex", CallingConvention = CallingConvention.StdCall)]
+        public static extern int GetPeopleSex(byte[] buf, int iLen);
+
+        [DllImport("termb.DLL", EntryPoint = "GetPeopleNation", CallingConvention = CallingConvention.StdCall)]
+        public static extern int GetPeopleNation(StringBuilder buf, int iLen);
+
+        [DllImport("termb.DLL", EntryPoint = "GetPeopleBirthday", CallingConvention = CallingConvention.StdCall)]
+        public static extern int GetPeopleBirthday(StringBuilder buf, int iLen);
+
+        [DllImport("termb.DLL", EntryPoint = "GetPeopleAddress", CallingConvention = CallingConvention.StdCall)]
+        public static extern int GetPeopleAddress(StringBuilder buf, int iLen);
+
+        [DllImport("termb.DLL", EntryPoint = "GetStartDate", CallingConvention = CallingConvention.StdCall)]
+        public static extern int GetStartDate(StringBuilder buf, int iLen);
+
+        [DllImport("termb.DLL", EntryPoint = "GetEndDate", CallingConvention = CallingConvention.StdCall)]
+        public static extern int GetEndDate(StringBuilder buf, int iLen);
+
+
+        static string GetName()
+        {
+            byte[] name = null;
+
+            name = new byte[100];
+
+            int ret = GetPeopleName(name, 100);
+
+            Encoding gb2312 = Encoding.GetEncoding("gb2312");
+
+            char[] mybuffname = new char[gb2312.GetCharCount(name, 0, ret)];
+
+            gb2312.GetChars(name, 0, ret, mybuffname, 0);
+            string str = new string(mybuffname);
+
+            return str;
+        }
+
+        static string GetSex()
+        {
+            byte[] sex = null;
+
+            sex = new byte[100];
+
+            int ret = GetPeopleSex(sex, 100);
+
+            Encoding gb2312 = Encoding.GetEncoding("gb2312");
+
+            char[] mybuffsex = new char[gb2312.GetCharCount(sex, 0, ret)];
+
+            gb2312.GetChars(sex, 0, ret, mybuffsex, 0);
+            string str = new string(mybuffsex);
+
+            return str;
+        }
+
+
+
+
+        static void Main(string[] args)
+        {
+            int ret;
+
+            ret = InitComm(1);
+
+            ret = Authenticate();
+
+            ret = Read_Content(1);
+
+            string strContent = null;
+
+            strContent = GetName();
+
+            strContent = GetSex();
+
+        }
+    }
+}
