@@ -1,5 +1,6 @@
 namespace ConsoleApplication1
 {
+    using System;
     using System.Runtime.InteropServices;
     using System.Text;
 
@@ -92,8 +93,10 @@ namespace ConsoleApplication1
             string strContent = null;
 
             strContent = GetName();
+            Console.WriteLine(strContent);
 
             strContent = GetSex();
+            Console.WriteLine(strContent);
 
         }
     }

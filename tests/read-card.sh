@@ -1,0 +1,18 @@
+#!/usr/bin/env bash
+# Builds the termb.DLL stand-in and the program, reads a GB2312 card file, and checks the name and sex printed.
+cd "$(dirname "$0")/.." || exit 1
+export LANG=C.UTF-8
+app=src/__/PROJECT/__2017__/garterio/_______/C_/ConsoleApplication1/ConsoleApplication1
+gcc -shared -fPIC -o stubs/termb/termb.DLL stubs/termb/termb.c || exit 1
+dotnet build --nologo -v q "$app/ConsoleApplication1.csproj" || exit 1
+card=$(mktemp)
+printf '张三\n男\n' | iconv -f UTF-8 -t GB2312 > "$card"
+out=$(LD_LIBRARY_PATH=stubs/termb TERMB_CARD="$card" mono "$app/bin/Debug/net48/ConsoleApplication1.exe")
+rm -f "$card"
+if [ "$out" = $'张三\n男' ]; then
+    echo "1 passed, 0 failed"
+else
+    echo "read a card: expected 张三 and 男, got: $out"
+    echo "0 passed, 1 failed"
+    exit 1
+fi
