@@ -85,10 +85,25 @@ namespace ConsoleApplication1
             int ret;
 
             ret = InitComm(1);
+            if (ret != 1)
+            {
+                Console.Error.WriteLine("InitComm failed: " + ret);
+                Environment.Exit(1);
+            }
 
             ret = Authenticate();
+            if (ret != 1)
+            {
+                Console.Error.WriteLine("Authenticate failed: " + ret);
+                Environment.Exit(1);
+            }
 
             ret = Read_Content(1);
+            if (ret != 1)
+            {
+                Console.Error.WriteLine("Read_Content failed: " + ret);
+                Environment.Exit(1);
+            }
 
             string strContent = null;
 
