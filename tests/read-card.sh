@@ -3,7 +3,7 @@
 # then checks that with no card on the reader nothing is printed and the program fails.
 cd "$(dirname "$0")/.." || exit 1
 export LANG=C.UTF-8
-app=src/__/PROJECT/__2017__/garterio/_______/C_/ConsoleApplication1/ConsoleApplication1
+app=src/ConsoleApplication1
 gcc -shared -fPIC -o stubs/termb/termb.DLL stubs/termb/termb.c || exit 1
 dotnet build --nologo -v q "$app/ConsoleApplication1.csproj" || exit 1
 card=$(mktemp)
