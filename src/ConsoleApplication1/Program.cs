@@ -43,9 +43,7 @@ namespace ConsoleApplication1
 
         static string GetName()
         {
-            byte[] name = null;
-
-            name = new byte[100];
+            byte[] name = new byte[100];
 
             int ret = GetPeopleName(name, 100);
 
@@ -61,9 +59,7 @@ namespace ConsoleApplication1
 
         static string GetSex()
         {
-            byte[] sex = null;
-
-            sex = new byte[100];
+            byte[] sex = new byte[100];
 
             int ret = GetPeopleSex(sex, 100);
 
@@ -105,9 +101,7 @@ namespace ConsoleApplication1
                 Environment.Exit(1);
             }
 
-            string strContent = null;
-
-            strContent = GetName();
+            string strContent = GetName();
             Console.WriteLine(strContent);
 
             strContent = GetSex();
