@@ -52,9 +52,7 @@ namespace ConsoleApplication1
             char[] mybuffname = new char[gb2312.GetCharCount(name, 0, ret)];
 
             gb2312.GetChars(name, 0, ret, mybuffname, 0);
-            string str = new string(mybuffname);
-
-            return str;
+            return new string(mybuffname);
         }
 
         static string GetSex()
@@ -68,9 +66,7 @@ namespace ConsoleApplication1
             char[] mybuffsex = new char[gb2312.GetCharCount(sex, 0, ret)];
 
             gb2312.GetChars(sex, 0, ret, mybuffsex, 0);
-            string str = new string(mybuffsex);
-
-            return str;
+            return new string(mybuffsex);
         }
 
 
